@@ -33,9 +33,14 @@ namespace AstoriaExtenders
                AstoriaQuery = FindandAddHeader(AstoriaQuery, "Format", "format");
                AstoriaQuery = FindandAddHeader(AstoriaQuery, "ExpandRecord","expand");
                AstoriaQuery = FindandAddHeader(AstoriaQuery, "PagingQuery","");
+               if (IsInCache(AstoriaQuery))
+                    jsonResponse = getFromCache();
+               else
+               {
                WebClient client = new System.Net.WebClient();
                     jsonResponse = client.DownloadString(AstoriaQuery);
                     AddToCache(AstoriaQuery, jsonResponse);
+               }
                 
 
                 context.Response.CacheControl = "no-cache";
