@@ -5,6 +5,7 @@ namespace AstoriaExtenders
     using System.Net;
     using System.Web.UI;
     using System.Web.Caching;
+    using System.Web.Configuration;
 
     /// <summary>
     /// Handler which responds to incoming queries from the client 
@@ -33,6 +34,11 @@ namespace AstoriaExtenders
                AstoriaQuery = FindandAddHeader(AstoriaQuery, "Format", "format");
                AstoriaQuery = FindandAddHeader(AstoriaQuery, "ExpandRecord","expand");
                AstoriaQuery = FindandAddHeader(AstoriaQuery, "PagingQuery","");
+               if (!new Uri(WebConfigurationManager.AppSettings["AstoriaDatabaseURI"]).IsBaseOf(new Uri(AstoriaQuery)))
+               {
+                   context.Response.StatusCode = (int)System.Net.HttpStatusCode.Forbidden;
+                   return;
+               }
                if (IsInCache(AstoriaQuery))
                     jsonResponse = getFromCache();
                else
@@ -44,6 +50,7 @@ namespace AstoriaExtenders
                 
 
                 context.Response.CacheControl = "no-cache";
+                context.Response.ContentType = "application/json";
                 context.Response.Write(jsonResponse);
 
 
