@@ -25,7 +25,7 @@ namespace AstoriaExtenders
             string jsonResponse = "";
             try
             {
-                string AstoriaQuery = context.Request.Params["query"].ToString();   
+                string AstoriaQuery = context.Request.Params["query"];   
                 
 
                 /*
@@ -85,9 +85,9 @@ namespace AstoriaExtenders
                            astoriaQuery +="?";
                        
                        if (queryParam.Length > 0)
-                           astoriaQuery += string.Format("&${0}={1}",queryParam,context.Request.Headers[headerName].ToString());
+                           astoriaQuery += string.Format("&${0}={1}",queryParam,context.Request.Headers[headerName]);
                        else 
-                           astoriaQuery += context.Request.Headers[headerName].ToString();
+                           astoriaQuery += context.Request.Headers[headerName];
                        
                    }
 
