@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Web;
 using System.Web.Script.Serialization;
 
@@ -18,9 +19,9 @@ public class Service : IHttpHandler
         var sets = (IDictionary<string, object>)json.DeserializeObject(File.ReadAllText(context.Server.MapPath("~/gallery.json")));
         object set;
         if ((query["$format"] ?? "json") != "json")
-            context.Response.StatusCode = 415;
+            context.Response.StatusCode = (int)HttpStatusCode.UnsupportedMediaType;
         else if (!sets.TryGetValue(context.Request.PathInfo.Trim('/'), out set))
-            context.Response.StatusCode = 404;
+            context.Response.StatusCode = (int)HttpStatusCode.NotFound;
         else
             context.Response.Write(json.Serialize(new
             {
